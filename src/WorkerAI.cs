@@ -77,6 +77,7 @@ public class WorkerAI : MonoBehaviour {
     /// </summary>
     void Start() 
     {
+        realName = WorkerNamer.GetNextName();
         FindObjectOfType<Dialog>().WorkerArrived(this);
         anim = GetComponent<Animator>();
 

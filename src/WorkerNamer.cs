@@ -20,7 +20,7 @@ public class WorkerNamer : MonoBehaviour
         "crew_091", "crew_092", "crew_093", "crew_094", "crew_095", "crew_096", "crew_097", "crew_098", "crew_099", "crew_100",
         "crew_101", "crew_102", "crew_103", "crew_104", "crew_105", "crew_106", "crew_107", "crew_108", "crew_109", "crew_110",
         "crew_111", "crew_112", "crew_113", "crew_114", "crew_115", "crew_116", "crew_117", "crew_118", "crew_119", "crew_120",
-        "crew_121", "crew_122", "crew_123", "crew_124", "crew_125", "crew_036", "crew_127", "crew_128", "crew_129", "crew_130",
+        "crew_121", "crew_122", "crew_123", "crew_124", "crew_125", "crew_126", "crew_127", "crew_128", "crew_129", "crew_130",
         "crew_131", "crew_132", "crew_133", "crew_134", "crew_135", "crew_136", "crew_137", "crew_138", "crew_139", "crew_140",
         "crew_141", "crew_142", "crew_143", "crew_144", "crew_145", "crew_146", "crew_147", "crew_148", "crew_149", "crew_150",
         "crew_151", "crew_152", "crew_153", "crew_154", "crew_155", "crew_156", "crew_157", "crew_158", "crew_159", "crew_160",
