@@ -6,7 +6,6 @@ using UnityEngine;
 /// sprites are blank placeholders.
 /// </summary>
 public class BaseScene {
-    public readonly Dialog dialog;
     public readonly MapManager map;
 
     GameObject moodletSleep = Icon("moodlet_Sleep");
@@ -20,7 +19,7 @@ public class BaseScene {
 
     public BaseScene() 
     {
-        dialog = new GameObject("Dialog").AddComponent<Dialog>();
+        new GameObject("Dialog").AddComponent<Dialog>();
 
         map = new GameObject("Map").AddComponent<MapManager>();
         map.digSound = new AudioClip { name = "dig" };

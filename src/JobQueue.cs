@@ -32,10 +32,7 @@ public static class JobQueue {
         {
             worker.myJob = null;
             beingWorked = false;
-            if(tile != null) 
-            {
-                tile.ReleaseWorkspot(worker.workspot);
-            }
+            tile.ReleaseWorkspot(worker.workspot);
         }
     }
 
