@@ -5,7 +5,6 @@ using UnityEngine;
 /// </summary>
 public class WorkerNamer : MonoBehaviour 
 {
-    #region GenerateNamesFromJSON 
     // Names handed out to arriving workers
     static string[] nameArray = new string[] {
         "crew_001", "crew_002", "crew_003", "crew_004", "crew_005", "crew_006", "crew_007", "crew_008", "crew_009",
@@ -62,5 +61,4 @@ public class WorkerNamer : MonoBehaviour
         return nameArray[nextName++ % nameArray.Length];
        
     }
-    #endregion
 }
