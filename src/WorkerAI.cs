@@ -665,7 +665,7 @@ public class WorkerAI : MonoBehaviour {
                 if(t == null) 
                 {
                     Debug.LogError("Worker found a bed that should have spots, but got a null? " + b.gameObject.name);
-                    this.myBed = null;
+                    myBed = null;
                 }
                 return;
             }
