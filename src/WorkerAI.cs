@@ -121,7 +121,7 @@ public class WorkerAI : MonoBehaviour {
 
     /// <summary>
     /// Picks the nearest unbroken provider of the named need by vertical distance only, so a
-    /// provider on the same floor always wins a tie-free race against other floors; returns null
+    /// provider on the worker's own floor always wins over other floors; returns null
     /// when none match.
     /// </summary>
     ProvidesNeed GetClosestProvider(string need) 
